@@ -70,6 +70,7 @@ namespace LocalNotifications
 
 		private void Init ()
 		{
+			SA.Common.Pattern.Singleton<AndroidNotificationManager>.Instance.CancelAllLocalNotifications ();
 		}
 
 		private void OnApplicationPause (bool isPaused)
