@@ -79,7 +79,7 @@ public static class Scene {
 			GameObject layout = Obj ("Level" + (i + 1), levels, 1000f * i);
 			Obj ("Spawn", layout, 1000f * i);
 			GameObject points = Obj ("CheckPoints", layout);
-			Obj ("CP1", points, 1000f * i, 50f);
+			Obj ("CP1", points, 1000f * i + 10f, 50f);
 			Obj ("CP2", points, 1000f * i + 40f, 100f);
 			Obj ("CP3", points, 1000f * i, 150f);
 			Obj ("Finish", layout, 1000f * i - 30f, 200f);
