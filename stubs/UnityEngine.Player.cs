@@ -32,9 +32,10 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Frame (float deltaTime = 0.25f)
+		//a frame is a quarter of a second of game time
+		public static void Frame ()
 		{
-			time += deltaTime;
+			time += 0.25f;
 			for (bool any = true; any;) {
 				any = false;
 				foreach (MonoBehaviour b in Behaviours ().Where (b => !b.started)) {

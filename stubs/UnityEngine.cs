@@ -91,11 +91,8 @@ namespace UnityEngine
 		public T AddComponent<T> () where T : Component
 		{
 			T c = (T)Add (typeof (T));
-			if (activeInHierarchy) {
-				c.awoken = true;
-				c.Receive ("Awake", null);
-				c.Receive ("OnEnable", null);
-			}
+			if (activeInHierarchy)
+				Enable (c);
 			return c;
 		}
 		internal Component Add (Type type)
@@ -127,17 +124,25 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray ()) {
 				if (destroyed || activeInHierarchy != on)
 					return;
-				if (on && !c.awoken) {
-					c.awoken = true;
-					c.Receive ("Awake", null);
-					if (destroyed)
-						return;
-				}
-				c.Receive (on ? "OnEnable" : "OnDisable", null);
+				if (on)
+					Enable (c);
+				else
+					c.Receive ("OnDisable", null);
 			}
 			foreach (Transform child in transform.children.ToArray ())
 				if (child.gameObject.activeSelf)
 					child.gameObject.Propagate (on);
+		}
+		//Awake the first time, unless that destroys the object, then OnEnable
+		private void Enable (Component c)
+		{
+			if (!c.awoken) {
+				c.awoken = true;
+				c.Receive ("Awake", null);
+				if (destroyed)
+					return;
+			}
+			c.Receive ("OnEnable", null);
 		}
 		internal void Remove ()
 		{
