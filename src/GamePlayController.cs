@@ -195,7 +195,8 @@ public class GamePlayController : MonoBehaviour {
 	{
 		isLevelFinished = false;//reset
 		brakeBtn.pressing = false;
-		FindObjectOfType<FinishLine> ().ResetFinishLine ();//again made it true
+		if (FindObjectOfType<CheckPoint> () == null)//only once every CP is passed
+			FindObjectOfType<FinishLine> ().ResetFinishLine ();//again made it true
 
 		m_timeLeft += (m_levelTime [UIManager.SharedInstance.CurrentSelectedLevel - 1]) / 2;//half value
 		StopCoroutine ("CountDownTimer");

@@ -9,6 +9,6 @@ public class PlatformSpecificButton : MonoBehaviour {
 
 	private void OnEnable ()
 	{
-		gameObject.SetActive(enableAndroid);
+		gameObject.SetActive(Application.platform == RuntimePlatform.IPhonePlayer ? enableApple : enableAndroid);
 	}
 }

@@ -136,7 +136,8 @@ public class GameTests
 		Run ("send GamePlay ExtraTime");
 		Assert.Equal ("Time Left : 00:29", Label ("Timer"));
 		Assert.False (Pressed ("Brake"));
-		Assert.Contains ("TIME TAKEN", Run ("drive finish"));
+		Assert.DoesNotContain ("TIME TAKEN", Run ("drive finish"));
+		Assert.Contains ("TIME TAKEN", Run ("drive cp", "drive cp", "drive cp", "drive finish"));
 	}
 
 	[Fact]
