@@ -109,7 +109,7 @@ public class GamePlayController : MonoBehaviour {
 		Instantiate (m_fireworks, finish.position, finish.rotation);
 		GameObject.FindGameObjectWithTag ("FinishLine").transform.GetChild (1).gameObject.SetActive (true);
 		//Show Game Win UI Here...
-		Invoke(("showLevelClearPopup"), 5f);//5 sec to play with fireworks
+		Invoke("showLevelClearPopup", 5f);//5 sec to play with fireworks
 	}
 
 	void showLevelClearPopup ()
@@ -153,12 +153,12 @@ public class GamePlayController : MonoBehaviour {
 			m_cpList[i] = checkPoints.GetChild (i);
 		}
 		m_currentCP = 0;
-		Transform firstCP = (Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation) as GameObject).transform;
+		Transform firstCP = Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation).transform;
 		firstCP.GetComponent<Renderer> ().material = m_cpGreen;
 		firstCP.gameObject.tag = "CheckPoint";
 
 		m_currentCP++;
-		m_prevInActiveCP = (Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation) as GameObject);
+		m_prevInActiveCP = Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation);
 		m_prevInActiveCP.GetComponent<Renderer> ().material = m_cpYellow;
 
 
@@ -166,7 +166,7 @@ public class GamePlayController : MonoBehaviour {
 		Instantiate(m_finishLine, finishLine.position, finishLine.rotation);
 
 		//add the active compatible racing machine depending on user selection
-		GameObject car = Instantiate (player, playerSpawnPoint.position, playerSpawnPoint.rotation) as GameObject;
+		GameObject car = Instantiate (player, playerSpawnPoint.position, playerSpawnPoint.rotation);
 		 FindObjectOfType<RCC_Camera>().SetPlayerCar(car);	
 		GameObject directionArrow = Instantiate (m_arrow, car.transform);
 		directionArrow.GetComponent<ArrowDirection> ().UpdateTarget (firstCP);
@@ -209,18 +209,18 @@ public class GamePlayController : MonoBehaviour {
 			//activate the finish line
 			FinishLine finishLine = FindObjectOfType<FinishLine> ();
 			finishLine.isFinishActive = true;
-			FindObjectOfType<ArrowDirection> ().GetComponent<ArrowDirection> ().UpdateTarget (finishLine.transform);
+			FindObjectOfType<ArrowDirection> ().UpdateTarget (finishLine.transform);
 		} else {
 			//firs paint the previous CP
 			m_prevInActiveCP.GetComponent<Renderer> ().material = m_cpGreen;
 			m_prevInActiveCP.tag = "CheckPoint";//changed
 											 //point the arrow to this second CP
-			FindObjectOfType<ArrowDirection>().GetComponent<ArrowDirection>().UpdateTarget (m_prevInActiveCP.transform);
+			FindObjectOfType<ArrowDirection>().UpdateTarget (m_prevInActiveCP.transform);
 
 			m_currentCP++;
 			if (m_currentCP < m_cpList.Length) {
 				//now we again start the the inactive CP but not all like first time
-				m_prevInActiveCP = (Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation) as GameObject);
+				m_prevInActiveCP = Instantiate (m_checkPoint, m_cpList [m_currentCP].position, m_cpList [m_currentCP].rotation);
 				m_prevInActiveCP.GetComponent<Renderer> ().material = m_cpYellow;
 			}
 		}
